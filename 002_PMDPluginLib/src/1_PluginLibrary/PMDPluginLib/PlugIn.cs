@@ -1,0 +1,72 @@
+using System;
+using System.Windows.Forms;
+using Miteno.UI.Menus;
+
+namespace Miteno.Common.PluginLib
+{
+	public class PlugIn : System.Windows.Forms.UserControl
+	{
+		protected string _Caption  = "PlugIn";
+		public SetMenuDelegate SetMenu;
+		private System.Windows.Forms.StatusBarPanel _StatusPanel;
+	
+		public event ClickDelegate Clicked;
+		protected void DoClick(EventArgs e)
+		{
+			if (Clicked != null)
+				Clicked(this,e);
+		}
+
+		public string Caption 
+		{
+			get { return _Caption;}
+			set {_Caption = value;}
+		}
+
+		private Miteno.UI.Menus.MenuCommand[] _MenuItems;
+		public Miteno.UI.Menus.MenuCommand[] MenuItems 
+		{ 
+			get { return _MenuItems; }
+			set { _MenuItems = value; }
+		}
+
+		public System.Windows.Forms.StatusBarPanel StatusPanel 
+		{ 
+			get { return _StatusPanel; }
+			set { _StatusPanel = value; }
+		}
+
+		protected void ShowStatus(string Text) 
+		{
+			if (_StatusPanel != null) 
+				_StatusPanel.Text = Text;
+		}
+		
+		public override string ToString()
+		{
+			return _Caption;
+		}
+ 
+		public virtual void TestFunction()
+		{
+		}
+
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			if (SetMenu != null && _MenuItems != null)
+				SetMenu(Visible, _MenuItems);
+			base.OnVisibleChanged (e);
+		}
+
+		protected override void OnEnter( EventArgs e)
+		{
+		}
+
+		protected override void  OnLeave( EventArgs e)
+		{
+		}
+	}
+
+	public delegate void ClickDelegate(object sender, EventArgs e);
+	public delegate void SetMenuDelegate(bool Install, MenuCommand[] MenuItems);
+}
