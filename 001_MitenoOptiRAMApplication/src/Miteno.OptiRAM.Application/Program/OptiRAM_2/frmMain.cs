@@ -1020,7 +1020,7 @@ namespace Miteno.OptiRAM
 			{
 				DataSet ds = new DataSet();
 				// get a list of plugins from the XML file
-				ds.ReadXml(Application.StartupPath+"\\Config.xml");
+				ds.ReadXml(Path.Combine(Application.StartupPath, "Config.xml"));
 				foreach (DataRow dr in ds.Tables["Plug-In"].Rows)
 				{
 					// Add any xml specified plugins to the app
@@ -1073,7 +1073,7 @@ namespace Miteno.OptiRAM
 			}
 			else
 			{
-				foreach(Miteno.UI.Menus.MenuCommand mi in this.menuControl1.MenuCommands)
+				foreach(Miteno.UI.Menus.MenuCommand mi in MenuItems)
 				{
 					this.menuControl1.MenuCommands.Remove(mi);
 				}
@@ -1128,7 +1128,7 @@ namespace Miteno.OptiRAM
 		private bool appUpdater1_OnCheckForUpdate(object sender, System.EventArgs e) 
 		{ 
 			Miteno.OptiRAM.pmor2ws.PMOR2WS updateServ = new Miteno.OptiRAM.pmor2ws.PMOR2WS(); 
-			updateServ.Url = "http://www.vendor.example/PMOR2WS/UpdateService.asmx";
+			updateServ.Url = System.Configuration.ConfigurationManager.AppSettings["UpdateServiceUrl"];
 			string url;
 			bool result = updateServ.CheckForUpdate(Miteno.PMDUpdate.AppUpdater.GetLatestInstalledVersion().ToString(), out url);
 			if(result==true)

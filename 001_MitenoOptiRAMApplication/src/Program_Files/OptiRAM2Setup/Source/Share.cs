@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Resources;
 using Microsoft.Win32;
-using Miteno.OptiRAM.EVTARELLib;
 namespace Miteno.OptiRAM
 {
 	/// <summary>
