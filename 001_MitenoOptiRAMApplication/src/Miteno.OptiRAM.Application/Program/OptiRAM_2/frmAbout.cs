@@ -17,7 +17,7 @@ namespace Miteno.OptiRAM
 			this.lblAbout = new System.Windows.Forms.Label();
 			this.btnOK = new System.Windows.Forms.Button();
 			this.lblAbout.Location = new System.Drawing.Point(12, 12);
-			this.lblAbout.Size = new System.Drawing.Size(256, 60);
+			this.lblAbout.Size = new System.Drawing.Size(256, 64);
 			this.lblAbout.Text = Application.ProductName + "\nVersion " + Application.ProductVersion + "\n" + Share.c_Edition + " Edition";
 			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnOK.Location = new System.Drawing.Point(193, 80);
