@@ -32,12 +32,25 @@ namespace OptiRAM.Tests
 			Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + EventLogFolder);
 		}
 
-		protected Harness()
+		private string config;
+
+		protected Harness() : this(null)
 		{
+		}
+
+		/// <summary>With plug-in rows, Config.xml beside the program lists them while the test runs.</summary>
+		protected Harness(string plugInRows)
+		{
+			if (plugInRows != null)
+			{
+				this.config = Path.Combine(Application.StartupPath, "Config.xml");
+				File.WriteAllText(this.config, "<Config>" + plugInRows + "</Config>");
+			}
 			RegistryKey key = Registry.CurrentUser.CreateSubKey(Share.c_RegistryKey);
 			key.DeleteValue("Language", false);
 			key.DeleteValue("StartMinimized", false);
 			key.Close();
+			Share.c_CurrentLanguage = "";
 			Alert.myBalloonFlag = Alert.BalloonFlag.EmptyFlag;
 			this.form = new frmMain();
 			this.form.Show();
@@ -47,6 +60,8 @@ namespace OptiRAM.Tests
 		public void Dispose()
 		{
 			this.form.Dispose();
+			if (this.config != null)
+				File.Delete(this.config);
 		}
 
 		protected T Field<T>(string name)
@@ -54,14 +69,20 @@ namespace OptiRAM.Tests
 			return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(this.form);
 		}
 
-		protected void Call(string name, params object[] args)
+		protected static void Call(object target, string name, params object[] args)
 		{
-			typeof(frmMain).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this.form, args);
+			target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
 		}
 
-		protected static void Click(string name, object target)
+		protected static void Click(object target, string name)
 		{
-			target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] {null, EventArgs.Empty});
+			Call(target, name, null, EventArgs.Empty);
+		}
+
+		protected static object RegistryValue(string key, string name)
+		{
+			RegistryKey opened = Registry.CurrentUser.OpenSubKey(key);
+			return opened == null ? null : opened.GetValue(name);
 		}
 
 		protected static string[] Texts(System.Collections.IList items)

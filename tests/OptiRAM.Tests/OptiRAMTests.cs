@@ -21,7 +21,7 @@ namespace OptiRAM.Tests
 			TabControl tabs = this.Field<TabControl>("tabControl1");
 			Assert.Equal(new string[] {"Optimize", "Monitor", "Statistics", "Update", "Settings"}, Texts(tabs.TabPages));
 			Assert.Equal("Ready", this.form.statusBarPanel1.Text);
-			Assert.Equal(Application.StartupPath, Registry.CurrentUser.OpenSubKey(Share.c_RegistryKey).GetValue("Location"));
+			Assert.Equal(Application.StartupPath, RegistryValue(Share.c_RegistryKey, "Location"));
 			Assert.True(EventLogged("OptiRAM started successfully"));
 		}
 
@@ -51,7 +51,7 @@ namespace OptiRAM.Tests
 			ComboBox level = this.Field<ComboBox>("cbOptLevel");
 			level.SelectedIndex = 1;
 			Alert.myBalloonFlag = Alert.BalloonFlag.Softwrap;
-			Click("btnOptimize_Click", this.form);
+			Click(this.form, "btnOptimize_Click");
 			Assert.True(this.Field<Control>("pbxOptimize").Visible);
 			Assert.Equal(Text("status1"), this.form.statusBarPanel1.Text);
 			PumpUntil(() => Alert.myBalloonFlag == Alert.BalloonFlag.EmptyFlag && this.form.statusBarPanel1.Text == Text("status2") && !this.Field<Control>("pbxOptimize").Visible);
@@ -67,16 +67,16 @@ namespace OptiRAM.Tests
 			Timer timer = this.Field<Timer>("timer");
 			this.Field<TabControl>("tabControl1").SelectedIndex = 1;
 			Assert.True(timer.Enabled);
-			Click("btnStop_Click", this.form);
+			Click(this.form, "btnStop_Click");
 			Assert.False(timer.Enabled);
-			Click("btnStart_Click", this.form);
+			Click(this.form, "btnStart_Click");
 			Assert.True(timer.Enabled);
-			Click("btnSpeed_Click", this.form);
+			Click(this.form, "btnSpeed_Click");
 			Assert.Equal(20, timer.Interval);
-			this.Call("TimerOnTick", null, EventArgs.Empty);
+			Call(this.form, "TimerOnTick", null, EventArgs.Empty);
 			Assert.Equal("50%", this.Field<Label>("lblPercentFree").Text);
 			Assert.Equal(50f, this.Field<frmMain.dataArray[]>("da")[0].y);
-			Click("btnClear_Click", this.form);
+			Click(this.form, "btnClear_Click");
 			Assert.Equal(0f, this.Field<frmMain.dataArray[]>("da")[0].y);
 		}
 
@@ -103,10 +103,10 @@ namespace OptiRAM.Tests
 			Assert.Contains(Share.c_SoftwrapCode, new Share.SoftwrapCode[] {Share.SoftwrapCode.NotRegistered, Share.SoftwrapCode.FileMissing});
 			Assert.Equal("Softwrap", Share.c_Edition);
 			Assert.False(this.form.appUpdater1.AutoFileLoad);
-			Click("btnCheckUpdates_Click", this.form);
+			Click(this.form, "btnCheckUpdates_Click");
 			Assert.Equal(Alert.BalloonFlag.Softwrap, Alert.myBalloonFlag);
 			Assert.NotEqual(Text("status3"), this.form.lblUpdateStatus.Text);
-			Click("myIcon_BalloonClick", this.form);
+			Click(this.form, "myIcon_BalloonClick");
 			Assert.True(EventLogged("Attempted use of registered-only feature."));
 		}
 
@@ -117,11 +117,11 @@ namespace OptiRAM.Tests
 			File.Delete(file);
 			using (UpdateService service = new UpdateService("OptiRAM_2.1.0.0.exe"))
 			{
-				this.Call("ApplicationCheckForUpdates");
+				Call(this.form, "ApplicationCheckForUpdates");
 				Assert.Equal(Alert.BalloonFlag.UpdateDownload, Alert.myBalloonFlag);
 				Assert.Equal("http://127.0.0.1:18093/OptiRAM_2.1.0.0.exe", this.form.appUpdater1.UpdateUrl);
 				Assert.Equal(Text("status4"), this.form.lblUpdateStatus.Text);
-				Click("myIcon_BalloonClick", this.form);
+				Click(this.form, "myIcon_BalloonClick");
 				PumpUntil(() => Alert.myBalloonFlag == Alert.BalloonFlag.UpdateRestart);
 				Assert.Equal(service.Content, File.ReadAllText(file));
 			}
@@ -133,7 +133,7 @@ namespace OptiRAM.Tests
 			using (new UpdateService("OptiRAM_2.0.0.0.exe"))
 			{
 				Alert.myBalloonFlag = Alert.BalloonFlag.Softwrap;
-				this.Call("ApplicationCheckForUpdates");
+				Call(this.form, "ApplicationCheckForUpdates");
 				Assert.Equal(Text("status5"), this.form.lblUpdateStatus.Text);
 				Assert.Equal(Alert.BalloonFlag.EmptyFlag, Alert.myBalloonFlag);
 			}
@@ -181,6 +181,90 @@ namespace OptiRAM.Tests
 				this.process.Kill();
 				this.process.WaitForExit();
 			}
+		}
+	}
+}
+
+namespace OptiRAM.Tests
+{
+	public class TrayLanguageSettingsMenuTests : Harness
+	{
+		[Fact]
+		public void FrenchIsStoredAndTheBalloonRestarts()
+		{
+			try
+			{
+				Click(this.form, "MenuLangFrench");
+				Assert.Equal("fr", RegistryValue(Share.c_RegistryKey, "Language"));
+				Assert.Equal(Alert.BalloonFlag.LangRestart, Alert.myBalloonFlag);
+				Click(this.form, "myIcon_BalloonClick");
+				Assert.Equal(2, this.form.returnCode);
+				Assert.Equal("&Fichier", new ResourceManager("Miteno.OptiRAM.Localize", typeof(frmMain).Assembly).GetString("file0", new CultureInfo("fr")));
+			}
+			finally
+			{
+				Registry.CurrentUser.CreateSubKey(Share.c_RegistryKey).DeleteValue("Language", false);
+			}
+		}
+
+		[Fact]
+		public void SettingsWriteTheRegistryAndStartMinimizedKeepsTheWindowMinimized()
+		{
+			CheckBox withWindows = this.Field<CheckBox>("cbStartWithWindows");
+			CheckBox minimized = this.Field<CheckBox>("cbStartMinimized");
+			string run = "Software\\Microsoft\\Windows\\CurrentVersion\\Run";
+			withWindows.Checked = true;
+			Assert.Equal(Application.ExecutablePath, RegistryValue(run, "OptiRAM2"));
+			withWindows.Checked = false;
+			Assert.Null(RegistryValue(run, "OptiRAM2"));
+			minimized.Checked = true;
+			using (frmMain next = new frmMain())
+			{
+				// the next start, before its window shows
+				Call(next, "UpdateSettings", true);
+				Assert.Equal(FormWindowState.Minimized, next.WindowState);
+				minimized.Checked = false;
+				Assert.Equal("0", RegistryValue(Share.c_RegistryKey, "StartMinimized"));
+				Call(next, "UpdateSettings", true);
+				Assert.Equal(FormWindowState.Normal, next.WindowState);
+			}
+		}
+
+		[Fact]
+		public void ViewStatisticsSelectsItsTab()
+		{
+			MenuControl menu = this.Field<MenuControl>("menuControl1");
+			((ToolStripMenuItem)menu.Items[1]).DropDownItems[2].PerformClick();
+			Assert.Same(this.Field<TabPage>("tabPage4"), this.Field<TabControl>("tabControl1").SelectedTab);
+		}
+	}
+}
+
+namespace OptiRAM.Tests
+{
+	public class PlugInTests : Harness
+	{
+		public PlugInTests() : base("<Plug-In><Location>/Missing.dll</Location><Name>Missing.PlugIn</Name></Plug-In><Plug-In><Location>/" +
+			Uri.UnescapeDataString(new Uri(Application.StartupPath + "/").MakeRelativeUri(new Uri(AppDomain.CurrentDomain.BaseDirectory + "/SamplePlugIn.dll")).ToString()) +
+			"</Location><Name>SamplePlugIn.SamplePlugIn</Name></Plug-In>")
+		{
+		}
+
+		[Fact]
+		public void ConfigRowsBecomeTabsWithTheirMenuAndStatus()
+		{
+			TabControl tabs = this.Field<TabControl>("tabControl1");
+			MenuControl menu = this.Field<MenuControl>("menuControl1");
+			Assert.Equal(6, tabs.TabCount);
+			Assert.Equal("Sample", tabs.TabPages[5].Text);
+			Assert.True(EventLogged("Missing.dll"));
+			tabs.SelectedIndex = 5;
+			Assert.Equal(new string[] {"&File", "&View", "&Language", "&Help", "&Sample"}, Texts(menu.Items));
+			tabs.SelectedIndex = 0;
+			Assert.Equal(new string[] {"&File", "&View", "&Language", "&Help"}, Texts(menu.Items));
+			tabs.SelectedIndex = 5;
+			((Button)tabs.TabPages[5].Controls[0].Controls[0]).PerformClick();
+			Assert.Equal("Hello from the sample plug-in", this.form.statusBarPanel1.Text);
 		}
 	}
 }

@@ -58,6 +58,20 @@ namespace Miteno.Common.PluginLib
 			base.OnVisibleChanged (e);
 		}
 
+		protected override void OnParentChanged(EventArgs e)
+		{
+			// Mono does not tell a control that its parent was hidden: follow the parent as well
+			if (Parent != null)
+				Parent.VisibleChanged += new EventHandler(Parent_VisibleChanged);
+			base.OnParentChanged (e);
+		}
+
+		private void Parent_VisibleChanged(object sender, EventArgs e)
+		{
+			if (!((Control)sender).Visible)
+				OnVisibleChanged(e);
+		}
+
 		protected override void OnEnter( EventArgs e)
 		{
 		}
