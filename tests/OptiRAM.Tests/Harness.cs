@@ -30,6 +30,8 @@ namespace OptiRAM.Tests
 			if (Directory.Exists(EventLogFolder))
 				Directory.Delete(EventLogFolder, true);
 			Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + EventLogFolder);
+			// as under a debugger: a control touched from another thread than its own throws
+			Control.CheckForIllegalCrossThreadCalls = true;
 		}
 
 		private string config;

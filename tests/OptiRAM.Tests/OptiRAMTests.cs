@@ -117,7 +117,7 @@ namespace OptiRAM.Tests
 			File.Delete(file);
 			using (UpdateService service = new UpdateService("OptiRAM_2.1.0.0.exe"))
 			{
-				Call(this.form, "ApplicationCheckForUpdates");
+				CheckForUpdates();
 				Assert.Equal(Alert.BalloonFlag.UpdateDownload, Alert.myBalloonFlag);
 				Assert.Equal("http://127.0.0.1:18093/OptiRAM_2.1.0.0.exe", this.form.appUpdater1.UpdateUrl);
 				Assert.Equal(Text("status4"), this.form.lblUpdateStatus.Text);
@@ -133,10 +133,18 @@ namespace OptiRAM.Tests
 			using (new UpdateService("OptiRAM_2.0.0.0.exe"))
 			{
 				Alert.myBalloonFlag = Alert.BalloonFlag.Softwrap;
-				Call(this.form, "ApplicationCheckForUpdates");
+				CheckForUpdates();
 				Assert.Equal(Text("status5"), this.form.lblUpdateStatus.Text);
 				Assert.Equal(Alert.BalloonFlag.EmptyFlag, Alert.myBalloonFlag);
 			}
+		}
+
+		/// <summary>Checks on a thread of its own, as btnCheckUpdates_Click does behind the licence.</summary>
+		private void CheckForUpdates()
+		{
+			System.Threading.Thread thread = new System.Threading.Thread(() => Call(this.form, "ApplicationCheckForUpdates"));
+			thread.Start();
+			PumpUntil(() => !thread.IsAlive);
 		}
 
 		/// <summary>The update service stand-in of stubs/, on the port that this project's App.config names, offering one file.</summary>

@@ -1110,13 +1110,19 @@ namespace Miteno.OptiRAM
 		{ 
 			if (this.appUpdater1.CheckForUpdates()==true)
 			{
-				this.lblUpdateStatus.Text = Share.m_ResourceManager.GetString("status4");
-				this.statusBarPanel1.Text = Share.m_ResourceManager.GetString("status2");
+				this.Invoke(new MethodInvoker(delegate
+				{
+					this.lblUpdateStatus.Text = Share.m_ResourceManager.GetString("status4");
+					this.statusBarPanel1.Text = Share.m_ResourceManager.GetString("status2");
+				}));
 			}
 			else
 			{
-				this.lblUpdateStatus.Text = Share.m_ResourceManager.GetString("status5");
-				this.statusBarPanel1.Text = Share.m_ResourceManager.GetString("status2");
+				this.Invoke(new MethodInvoker(delegate
+				{
+					this.lblUpdateStatus.Text = Share.m_ResourceManager.GetString("status5");
+					this.statusBarPanel1.Text = Share.m_ResourceManager.GetString("status2");
+				}));
 				Alert.ShowMessage(Share.m_ResourceManager.GetString("prompttitle"), 
 					Share.m_ResourceManager.GetString("update5"), 
 					NotifyIconEx.NotifyInfoFlags.Info,
@@ -1147,6 +1153,11 @@ namespace Miteno.OptiRAM
 
 		private void appUpdater1_OnUpdateComplete(object sender, UpdateCompleteEventArgs e)
 		{
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new UpdateCompleteEventHandler(this.appUpdater1_OnUpdateComplete), new object[]{sender, e});
+				return;
+			}
 			this.statusBarPanel1.Text = Share.m_ResourceManager.GetString("status2");
 			this.lblUpdateStatus.Text = Share.m_ResourceManager.GetString("status4");
 			if(e.UpdateSucceeded==true)
@@ -1187,9 +1198,12 @@ namespace Miteno.OptiRAM
 			System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ThreadStart(this.callOptimize));
 			t.Start();
 			t.Join();
-			this.pbxOptimize.StopWaiting();
-			this.pbxOptimize.Visible = false;
-			this.statusBarPanel1.Text = Share.m_ResourceManager.GetString("status2");
+			this.Invoke(new MethodInvoker(delegate
+			{
+				this.pbxOptimize.StopWaiting();
+				this.pbxOptimize.Visible = false;
+				this.statusBarPanel1.Text = Share.m_ResourceManager.GetString("status2");
+			}));
 			Alert.ShowMessage(Share.m_ResourceManager.GetString("prompttitle"), 
 				Share.m_ResourceManager.GetString("optimize5") + DateTime.Now.ToString(), 
 				NotifyIconEx.NotifyInfoFlags.Info,
@@ -1251,9 +1265,12 @@ namespace Miteno.OptiRAM
 					ref retAddress);
 				
 				// set labels based on response from api call
-				lblPages.Text = retPages;
-				lblBytes.Text = retBytes;
-				lblAddress.Text = retAddress;
+				this.Invoke(new MethodInvoker(delegate
+				{
+					lblPages.Text = retPages;
+					lblBytes.Text = retBytes;
+					lblAddress.Text = retAddress;
+				}));
 			}
 			catch (Exception ex) 
 			{
