@@ -58,9 +58,13 @@ namespace Miteno.Common.PluginLib
 			base.OnVisibleChanged (e);
 		}
 
+		private Control _Parent;
 		protected override void OnParentChanged(EventArgs e)
 		{
-			// Mono does not tell a control that its parent was hidden: follow the parent as well
+			// Mono does not tell a control that its parent was hidden: follow the parent as well, and leave the one before
+			if (_Parent != null)
+				_Parent.VisibleChanged -= new EventHandler(Parent_VisibleChanged);
+			_Parent = Parent;
 			if (Parent != null)
 				Parent.VisibleChanged += new EventHandler(Parent_VisibleChanged);
 			base.OnParentChanged (e);

@@ -154,9 +154,12 @@ namespace Miteno.OptiRAM
 				if((key!=null)&&key.GetValue("Language")!=null)
 				{
 					lang = key.GetValue("Language").ToString();
-					key.Close();
 					Share.c_CurrentLanguage=lang;
 					System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(lang);
+				}
+				if(key!=null)
+				{
+					key.Close();
 				}
 				// Setup static variables
 				Share.frmMain=this;
@@ -548,6 +551,8 @@ namespace Miteno.OptiRAM
 			//Dispose of objects
 			whiteBrush.Dispose();
 			dkGraybrush.Dispose();
+			ltGraybrush.Dispose();
+			f.Dispose();
 			ltGrayPen.Dispose();
 			ltGrayDashPen.Dispose();
 			blackPen.Dispose();
@@ -874,7 +879,9 @@ namespace Miteno.OptiRAM
 					{
 						this.AddPlugIn(Location, Name);
 					}
+					plkey.Close();
 				}
+				key.Close();
 			} 
 			catch (Exception ex) 
 			{
@@ -1597,6 +1604,7 @@ namespace Miteno.OptiRAM
 					this.cbStartWithWindows.Checked = false;
 				}
 					
+				key.Close();
 				key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Share.c_RegistryKey);
 
 				// get StartInTray value, set checkbox to correct value 
