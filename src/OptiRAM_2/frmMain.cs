@@ -45,7 +45,7 @@ namespace Miteno.OptiRAM
 		private Miteno.UI.Controls.ProgressBarEx pbxOptimize;
 		internal Miteno.Windows.Events myEventLog;
 	
-		private frmMain.dataArray[] da;
+		private dataArray[] da;
 		private int bufferSize;
 		private float totalPhysical = 0;
 		private float yValue;
@@ -223,8 +223,7 @@ namespace Miteno.OptiRAM
 			{
 				if (spi.IsSingleInstance)
 				{
-					frmMain objApp = new frmMain();
-					System.Windows.Forms.Application.Run((Form)objApp);	
+					System.Windows.Forms.Application.Run(new frmMain());
 					return Share.frmMain.returnCode;
 				}
 				else
@@ -242,7 +241,7 @@ namespace Miteno.OptiRAM
 			try 
 			{
 				Microsoft.Win32.RegistryKey key = Registry.CurrentUser.CreateSubKey(Share.c_RegistryKey);
-				key.SetValue("Location", System.Windows.Forms.Application.StartupPath.ToString());
+				key.SetValue("Location", System.Windows.Forms.Application.StartupPath);
 				key.Close();
 			}
 			catch (Exception ex) 
@@ -291,7 +290,7 @@ namespace Miteno.OptiRAM
 			try
 			{
 				// title
-				this.lblCurrentVersion.Text = Application.ProductVersion.ToString();
+				this.lblCurrentVersion.Text = Application.ProductVersion;
 				
 				//systray menu items
 				popupItem1.Text = Share.m_ResourceManager.GetString("popup1");
@@ -396,46 +395,46 @@ namespace Miteno.OptiRAM
 
 		private void frmMain_Closed(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			frmMain.ClosingSource cs = GetClosingSource(new System.Diagnostics.StackTrace(true));
+			ClosingSource cs = GetClosingSource(new System.Diagnostics.StackTrace(true));
 
-			if( cs == frmMain.ClosingSource.FormControlMenu )
+			if( cs == ClosingSource.FormControlMenu )
 			{
 				ApplicationToTray(sender, e);
 			}
-			else if( cs == frmMain.ClosingSource.SystemShutdown )
+			else if( cs == ClosingSource.SystemShutdown )
 			{
 				ApplicationExit();
 			}
-			else if( cs ==  frmMain.ClosingSource.TaskManager )
+			else if( cs ==  ClosingSource.TaskManager )
 			{
 				ApplicationExit();
 			}
 		}
 
-		private frmMain.ClosingSource GetClosingSource( StackTrace stack )
+		private ClosingSource GetClosingSource( StackTrace stack )
 		{
 			StackFrame sf = stack.GetFrame(7);
 			if( sf.GetMethod().Name == "SendMessage" )
 			{
-				return frmMain.ClosingSource.Code;
+				return ClosingSource.Code;
 			}
 			else if( sf.GetMethod().Name == "DispatchMessageW")
 			{
-				return frmMain.ClosingSource.TaskManager;
+				return ClosingSource.TaskManager;
 			}
 			else if( sf.GetMethod().Name == "CallWindowProc")
 			{
 				StackFrame sf2 = stack.GetFrame(14);
 				if( sf2.GetMethod().Name == "WndProc")
 				{
-					return frmMain.ClosingSource.SystemShutdown;
+					return ClosingSource.SystemShutdown;
 				}
 				else if( sf2.GetMethod().Name == "WmSysCommand")
 				{
-					return frmMain.ClosingSource.FormControlMenu;
+					return ClosingSource.FormControlMenu;
 				}
 			}
-			return frmMain.ClosingSource.Unknown;
+			return ClosingSource.Unknown;
 		}
 
 		private enum ClosingSource : int
@@ -452,11 +451,8 @@ namespace Miteno.OptiRAM
 
 		private void TimerOnTick( object obj, EventArgs ea )
 		{
-			float val = 0;
-
 			// monitor ot max
-			val = this.GetLastFreeKB();
-			this.yValue = (val/totalPhysical)*100;	
+			this.yValue = (this.GetLastFreeKB()/totalPhysical)*100;	
 			
 			lblPercentFree.Text = Math.Round(this.yValue, 2).ToString() + "%";
 
@@ -468,7 +464,7 @@ namespace Miteno.OptiRAM
 		private void ResetBuffer()
 		{
 			bufferSize = 1200;
-			da = new frmMain.dataArray[bufferSize];
+			da = new dataArray[bufferSize];
 			yValue = 0;
 			xValue = "??:??:??";
 			for(int icntr=0; icntr<bufferSize; icntr++)
@@ -871,7 +867,7 @@ namespace Miteno.OptiRAM
 
 				for (int i = 0; i<subKeys.Length;i++)
 				{
-					string subKeyName = Share.c_RegistryKey+"\\"+subKeys[i].ToString();
+					string subKeyName = Share.c_RegistryKey+"\\"+subKeys[i];
 					Microsoft.Win32.RegistryKey plkey = Registry.CurrentUser.CreateSubKey(subKeyName);
 					Location = (string)plkey.GetValue("Location" , "0");
 					Name = (string)plkey.GetValue("Name" , "0");
@@ -1347,7 +1343,7 @@ namespace Miteno.OptiRAM
 			ManagementObjectCollection collection = null;
 			//local
 			ObjectQuery oQuery;
-			string machineName = System.Environment.MachineName.ToString();
+			string machineName = System.Environment.MachineName;
 			ConnectionOptions connOpt = new ConnectionOptions();
 			ManagementScope scope = new ManagementScope(@"\\" +
 														machineName +
@@ -1377,7 +1373,7 @@ namespace Miteno.OptiRAM
 			ManagementObjectCollection collection = null;
 			//local
 			ObjectQuery oQuery;
-			string machineName = System.Environment.MachineName.ToString();
+			string machineName = System.Environment.MachineName;
 			ConnectionOptions connOpt = new ConnectionOptions();
 			ManagementScope scope = new ManagementScope(@"\\" +
 				machineName +
@@ -1397,7 +1393,7 @@ namespace Miteno.OptiRAM
 				this.lblVirtualAvailable.Text = this.formatSize(long.Parse(searchObj["TotalVirtualMemory"].ToString()),true);
 				// physical memory
 				this.lblTotalPhyiscal.Text = this.formatSize(long.Parse(searchObj["TotalPhysicalMemory"].ToString()),true);
-				totalPhysical =  (float)long.Parse(searchObj["TotalPhysicalMemory"].ToString());
+				totalPhysical =  long.Parse(searchObj["TotalPhysicalMemory"].ToString());
 				// free virtual 
 				this.lblAvailableVirtual.Text = this.formatSize(long.Parse(searchObj["AvailableVirtualMemory"].ToString()),true);
 			}
@@ -1431,7 +1427,7 @@ namespace Miteno.OptiRAM
 					this.lblCommittedBytes.Text = this.formatSize(long.Parse(searchObj["CommittedBytes"].ToString()),false);
 					// percent free
 					this.lblPercentageFree.Text = 
-						((((float)long.Parse(searchObj["AvailableKBytes"].ToString()))/(totalPhysical))*100) + "%";
+						((long.Parse(searchObj["AvailableKBytes"].ToString())/totalPhysical)*100) + "%";
 				}
 			}
 			else
@@ -1447,7 +1443,7 @@ namespace Miteno.OptiRAM
 					this.lblAvailableMB.Text = this.formatSize(long.Parse(searchObj["FreePhysicalMemory"].ToString()),true);
 					// percent free
 					this.lblPercentageFree.Text = 
-						((((float)long.Parse(searchObj["FreePhysicalMemory"].ToString()))/(totalPhysical))*100) + "%";
+						((long.Parse(searchObj["FreePhysicalMemory"].ToString())/totalPhysical)*100) + "%";
 					// these stats are not available on pre-XP windows systems
 					this.lblCommitLimit.Visible = false;
 					this.lblCommittedBytes.Visible = false;
@@ -1494,7 +1490,7 @@ namespace Miteno.OptiRAM
 
 		private string formatSpeed(long lSpeed)
 		{
-			float mhz = (float)0;
+			float mhz = 0;
 			string result="";
 			NumberFormatInfo numFormat = new NumberFormatInfo();
 
@@ -1516,7 +1512,7 @@ namespace Miteno.OptiRAM
 		{
 			// If the monitor tab is open, start timer
 			// else stop the monitor
-			if(this.tabControl1.SelectedIndex == int.Parse("1"))
+			if(this.tabControl1.SelectedIndex == 1)
 			{
 				this.timer.Enabled = true;
 			}
@@ -1527,19 +1523,19 @@ namespace Miteno.OptiRAM
 
 			// If the statistics tab is open, update the 
 			// information automatically
-			if(this.tabControl1.SelectedIndex == int.Parse("2"))
+			if(this.tabControl1.SelectedIndex == 2)
 			{
 				UpdateMemoryStatistics();
 			}
 
 			// If the auto-update tab is open, update the 
 			// version information automatically
-			if(this.tabControl1.SelectedIndex == int.Parse("3"))
+			if(this.tabControl1.SelectedIndex == 3)
 			{
-				this.lblCurrentVersion.Text = Application.ProductVersion.ToString();
+				this.lblCurrentVersion.Text = Application.ProductVersion;
 			}
 
-			if(this.tabControl1.SelectedIndex == int.Parse("5"))
+			if(this.tabControl1.SelectedIndex == 5)
 			{
 				this.UpdateSettings(false);
 			}
