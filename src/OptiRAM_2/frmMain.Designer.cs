@@ -37,11 +37,11 @@ namespace Miteno.OptiRAM
 			this.btnSpeed = new System.Windows.Forms.Button();
 			this.btnClear = new System.Windows.Forms.Button();
 			this.label16 = new System.Windows.Forms.Label();
-			this.lblPageAvailable = new System.Windows.Forms.Label();
+			this.lblTotalPageFile = new System.Windows.Forms.Label();
 			this.label18 = new System.Windows.Forms.Label();
-			this.lblVirtualAvailable = new System.Windows.Forms.Label();
+			this.lblTotalVirtual = new System.Windows.Forms.Label();
 			this.label25 = new System.Windows.Forms.Label();
-			this.lblTotalPhyiscal = new System.Windows.Forms.Label();
+			this.lblTotalPhysical = new System.Windows.Forms.Label();
 			this.label17 = new System.Windows.Forms.Label();
 			this.lblAvailableVirtual = new System.Windows.Forms.Label();
 			this.label24 = new System.Windows.Forms.Label();
@@ -51,7 +51,7 @@ namespace Miteno.OptiRAM
 			this.label23 = new System.Windows.Forms.Label();
 			this.lblMemoryECC = new System.Windows.Forms.Label();
 			this.label20 = new System.Windows.Forms.Label();
-			this.lblAvailableMB = new System.Windows.Forms.Label();
+			this.lblAvailableKB = new System.Windows.Forms.Label();
 			this.label26 = new System.Windows.Forms.Label();
 			this.lblCommitLimit = new System.Windows.Forms.Label();
 			this.label27 = new System.Windows.Forms.Label();
@@ -144,14 +144,14 @@ namespace Miteno.OptiRAM
 			// 
 			// tabPage4: Statistics
 			// 
-			this.AddRow(this.tabPage4, this.label16, "Page file:", this.lblPageAvailable, 8);
-			this.AddRow(this.tabPage4, this.label18, "Virtual memory:", this.lblVirtualAvailable, 26);
-			this.AddRow(this.tabPage4, this.label25, "Physical memory:", this.lblTotalPhyiscal, 44);
+			this.AddRow(this.tabPage4, this.label16, "Page file:", this.lblTotalPageFile, 8);
+			this.AddRow(this.tabPage4, this.label18, "Virtual memory:", this.lblTotalVirtual, 26);
+			this.AddRow(this.tabPage4, this.label25, "Physical memory:", this.lblTotalPhysical, 44);
 			this.AddRow(this.tabPage4, this.label17, "Available virtual:", this.lblAvailableVirtual, 62);
 			this.AddRow(this.tabPage4, this.label24, "Capacity:", this.lblMemoryCapacity, 80);
 			this.AddRow(this.tabPage4, this.label21, "Devices:", this.lblMemoryDevices, 98);
 			this.AddRow(this.tabPage4, this.label23, "Error correction:", this.lblMemoryECC, 116);
-			this.AddRow(this.tabPage4, this.label20, "Available:", this.lblAvailableMB, 134);
+			this.AddRow(this.tabPage4, this.label20, "Available:", this.lblAvailableKB, 134);
 			this.AddRow(this.tabPage4, this.label26, "Commit limit:", this.lblCommitLimit, 152);
 			this.AddRow(this.tabPage4, this.label27, "Committed:", this.lblCommittedBytes, 170);
 			this.AddRow(this.tabPage4, this.label22, "Free:", this.lblPercentageFree, 188);
@@ -212,7 +212,7 @@ namespace Miteno.OptiRAM
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "OptiRAM 2";
 			this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.frmMain_Closed);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.frmMain_Closing);
 			this.Load += new System.EventHandler(this.frmMain_Load);
 			this.Paint += new System.Windows.Forms.PaintEventHandler(this.frmMain_Paint);
 		}

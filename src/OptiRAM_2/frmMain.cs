@@ -119,7 +119,7 @@ namespace Miteno.OptiRAM
 		internal System.Windows.Forms.Label label27;
 		internal System.Windows.Forms.Label lblCommitLimit;
 		internal System.Windows.Forms.Label label26;
-		internal System.Windows.Forms.Label lblTotalPhyiscal;
+		internal System.Windows.Forms.Label lblTotalPhysical;
 		internal System.Windows.Forms.Label label25;
 		internal System.Windows.Forms.Label lblMemoryECC;
 		internal System.Windows.Forms.Label label23;
@@ -129,13 +129,13 @@ namespace Miteno.OptiRAM
 		internal System.Windows.Forms.Label label21;
 		internal System.Windows.Forms.Label lblAvailableVirtual;
 		internal System.Windows.Forms.Label label17;
-		internal System.Windows.Forms.Label lblVirtualAvailable;
+		internal System.Windows.Forms.Label lblTotalVirtual;
 		internal System.Windows.Forms.Label label18;
-		internal System.Windows.Forms.Label lblPageAvailable;
+		internal System.Windows.Forms.Label lblTotalPageFile;
 		internal System.Windows.Forms.Label label16;
 		internal System.Windows.Forms.Label lblPercentageFree;
 		internal System.Windows.Forms.Label label22;
-		internal System.Windows.Forms.Label lblAvailableMB;
+		internal System.Windows.Forms.Label lblAvailableKB;
 		internal System.Windows.Forms.Label label20;
 		private System.Windows.Forms.CheckBox cbStartMinimized;
 		private System.Windows.Forms.CheckBox cbStartWithWindows;
@@ -393,7 +393,7 @@ namespace Miteno.OptiRAM
 			}
 		}
 
-		private void frmMain_Closed(object sender, System.ComponentModel.CancelEventArgs e)
+		private void frmMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			ClosingSource cs = GetClosingSource(new System.Diagnostics.StackTrace(true));
 
@@ -492,7 +492,7 @@ namespace Miteno.OptiRAM
 			PointF point = new PointF();
 			
 			SolidBrush ltGraybrush = new SolidBrush(Color.Silver);
-			SolidBrush dkGraybrush = new SolidBrush(Color.Black);
+			SolidBrush blackBrush = new SolidBrush(Color.Black);
 			SolidBrush whiteBrush = new SolidBrush(Color.White);
 
 			Pen ltGrayPen = new Pen(Color.Silver);
@@ -542,11 +542,11 @@ namespace Miteno.OptiRAM
 			xIndexBig = xIndexBig + 1;
 			xIndexSmall = xIndexSmall + 1;
 
-			g.FillRectangle(dkGraybrush, Paper.Width - 8, 0, 8, Paper.Height);
+			g.FillRectangle(blackBrush, Paper.Width - 8, 0, 8, Paper.Height);
 
 			//Dispose of objects
 			whiteBrush.Dispose();
-			dkGraybrush.Dispose();
+			blackBrush.Dispose();
 			ltGraybrush.Dispose();
 			f.Dispose();
 			ltGrayPen.Dispose();
@@ -568,7 +568,7 @@ namespace Miteno.OptiRAM
 
 			Pen blackPen = new Pen(Color.Black);
 			Font labelFont = new Font("Microsoft Sans Serif",7);
-			SolidBrush redBrush = new SolidBrush(SystemColors.Control);
+			SolidBrush controlBrush = new SolidBrush(SystemColors.Control);
 			SolidBrush blueBrush = new SolidBrush(Color.Blue);
 			SolidBrush blackBrush = new SolidBrush(Color.Black);
 
@@ -594,7 +594,7 @@ namespace Miteno.OptiRAM
 			//Dispose of objects 
 			blackBrush.Dispose();
 			blueBrush.Dispose();
-			redBrush.Dispose();
+			controlBrush.Dispose();
 			labelFont.Dispose();
 			blackPen.Dispose();
 		}
@@ -1388,11 +1388,11 @@ namespace Miteno.OptiRAM
 			foreach (ManagementObject searchObj in collection)
 			{
 				// page file
-				this.lblPageAvailable.Text = this.formatSize(long.Parse(searchObj["TotalPageFileSpace"].ToString()),true);
+				this.lblTotalPageFile.Text = this.formatSize(long.Parse(searchObj["TotalPageFileSpace"].ToString()),true);
 				// virtual memory pool
-				this.lblVirtualAvailable.Text = this.formatSize(long.Parse(searchObj["TotalVirtualMemory"].ToString()),true);
+				this.lblTotalVirtual.Text = this.formatSize(long.Parse(searchObj["TotalVirtualMemory"].ToString()),true);
 				// physical memory
-				this.lblTotalPhyiscal.Text = this.formatSize(long.Parse(searchObj["TotalPhysicalMemory"].ToString()),true);
+				this.lblTotalPhysical.Text = this.formatSize(long.Parse(searchObj["TotalPhysicalMemory"].ToString()),true);
 				totalPhysical =  long.Parse(searchObj["TotalPhysicalMemory"].ToString());
 				// free virtual 
 				this.lblAvailableVirtual.Text = this.formatSize(long.Parse(searchObj["AvailableVirtualMemory"].ToString()),true);
@@ -1420,7 +1420,7 @@ namespace Miteno.OptiRAM
 				foreach (ManagementObject searchObj in collection)
 				{
 					// free memory
-					this.lblAvailableMB.Text = this.formatSize(long.Parse(searchObj["AvailableKBytes"].ToString()),true);
+					this.lblAvailableKB.Text = this.formatSize(long.Parse(searchObj["AvailableKBytes"].ToString()),true);
 					// actual memory limit
 					this.lblCommitLimit.Text = this.formatSize(long.Parse(searchObj["CommitLimit"].ToString()),false);
 					// committed memory	
@@ -1440,7 +1440,7 @@ namespace Miteno.OptiRAM
 				foreach(ManagementObject searchObj in collection)
 				{
 					// free memory
-					this.lblAvailableMB.Text = this.formatSize(long.Parse(searchObj["FreePhysicalMemory"].ToString()),true);
+					this.lblAvailableKB.Text = this.formatSize(long.Parse(searchObj["FreePhysicalMemory"].ToString()),true);
 					// percent free
 					this.lblPercentageFree.Text = 
 						((long.Parse(searchObj["FreePhysicalMemory"].ToString())/totalPhysical)*100) + "%";
@@ -1454,11 +1454,11 @@ namespace Miteno.OptiRAM
 			}
 		}
 
-		private string formatSize(long lSize,bool booleanFormatOnly)
+		private string formatSize(long lSize,bool bFormatOnly)
 		{
 			string result="";
 			NumberFormatInfo numFormat = new NumberFormatInfo();
-			long lSizex1000 = 0;
+			long lSizeKB = 0;
 
 			if(lSize < 1024) 
 			{ 
@@ -1473,16 +1473,16 @@ namespace Miteno.OptiRAM
 			} 
 			else 
 			{
-				if(booleanFormatOnly == false) 
+				if(bFormatOnly == false) 
 				{
-					lSizex1000 = lSize / 1024; 
+					lSizeKB = lSize / 1024; 
 				}
 				else
 				{
-					lSizex1000 = lSize;
+					lSizeKB = lSize;
 				}
 					
-				result = lSizex1000.ToString("n", numFormat);
+				result = lSizeKB.ToString("n", numFormat);
 				result = result.Replace(".00", ""); 
 			}
 			return result + " KB";

@@ -83,11 +83,11 @@ namespace OptiRAM.Tests
 		[Fact]
 		public void StatisticsTabShowsTheFigures()
 		{
-			this.form.lblPageAvailable.Text = "";
+			this.form.lblTotalPageFile.Text = "";
 			this.Field<TabControl>("tabControl1").SelectedIndex = 2;
 			Assert.Equal(new string[] {"524,288 KB", "786,432 KB", "262,144 KB", "458,752 KB", "262,144 KB", "1", "2", "196,608 KB", "655,360 KB", "327,680 KB", "75%"},
-				new string[] {this.form.lblPageAvailable.Text, this.form.lblVirtualAvailable.Text, this.form.lblTotalPhyiscal.Text, this.form.lblAvailableVirtual.Text,
-					this.form.lblMemoryCapacity.Text, this.form.lblMemoryDevices.Text, this.form.lblMemoryECC.Text, this.form.lblAvailableMB.Text,
+				new string[] {this.form.lblTotalPageFile.Text, this.form.lblTotalVirtual.Text, this.form.lblTotalPhysical.Text, this.form.lblAvailableVirtual.Text,
+					this.form.lblMemoryCapacity.Text, this.form.lblMemoryDevices.Text, this.form.lblMemoryECC.Text, this.form.lblAvailableKB.Text,
 					this.form.lblCommitLimit.Text, this.form.lblCommittedBytes.Text, this.form.lblPercentageFree.Text});
 		}
 	}
