@@ -115,7 +115,7 @@ namespace Miteno.OptiRAM
 					Share.frmMain.ApplicationExit();
 					break;
 				case Alert.BalloonFlag.Softwrap:
-					Share.frmMain.myEventLog.WriteInformation("Attempted use of registered-only feature.",0);
+					Share.frmMain.myEventLog.WriteInformation("Attempted use of registered-only feature.",(int)Share.EventCode.Information);
 					break;
 			}       
 		}

@@ -246,7 +246,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			}
 		}
 
@@ -281,7 +281,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 		}
 
@@ -302,7 +302,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex)
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			}
 		}
 
@@ -310,13 +310,13 @@ namespace Miteno.OptiRAM
 		{
 			this.myEventLog = new Miteno.Windows.Events("OptiRAM 2");
 			this.myEventLog.WriteInformation("OptiRAM started successfully at "+DateAndTime.Now.ToString(), 
-				0);
+				(int)Share.EventCode.Information);
 		}
 
 		private void CloseEventLog() 
 		{
 			this.myEventLog.WriteInformation("OptiRAM exiting at "+DateAndTime.Now.ToString(), 
-				0);
+				(int)Share.EventCode.Information);
 			this.myEventLog.CloseEventLog();
 		}
 		#endregion
@@ -332,7 +332,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			}
 		}
 
@@ -382,7 +382,7 @@ namespace Miteno.OptiRAM
 			} 
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			}
 			finally
 			{
@@ -753,7 +753,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 		}
 
@@ -881,7 +881,7 @@ namespace Miteno.OptiRAM
 			} 
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 		}
 
@@ -968,7 +968,7 @@ namespace Miteno.OptiRAM
 			} 
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 		}
 		
@@ -980,7 +980,7 @@ namespace Miteno.OptiRAM
 			} 
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 		}
 
@@ -1011,7 +1011,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			}
 		}
 		#endregion
@@ -1036,7 +1036,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex)
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			}
 		}
 
@@ -1063,7 +1063,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 		}
 
@@ -1277,7 +1277,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 		}
 		#endregion
@@ -1307,7 +1307,7 @@ namespace Miteno.OptiRAM
 			}
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			}
 		}
 
@@ -1622,7 +1622,7 @@ namespace Miteno.OptiRAM
 			} 
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			}
 			finally
 			{
@@ -1647,7 +1647,7 @@ namespace Miteno.OptiRAM
 			} 
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 			finally
 			{
@@ -1673,7 +1673,7 @@ namespace Miteno.OptiRAM
 			} 
 			catch (Exception ex) 
 			{
-				myEventLog.WriteError(ex.ToString(), 1);
+				myEventLog.WriteError(ex.ToString(), (int)Share.EventCode.Exception);
 			} 
 			finally
 			{
